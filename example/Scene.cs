@@ -82,6 +82,11 @@ public class Scene
         string command = words.Length > 0 ? words[0] : "";
         string argument = words.Length > 1 ? words[1] : "";
         GameObject screen = Screens.FirstOrDefault(s => s.name.ToLower() == argument);
+        if (command == "wait" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        {
+            Wait(seconds);
+            return;
+        }
         if (command == "screen" && screen != null)
             StateMachine.ChangeState(screen);
         else if (command == "pause")
@@ -94,10 +99,10 @@ public class Scene
             Press(GameEngine.WarriorButton.interactable, "the warrior button is disabled", GameEngine.WarriorRecruitClick);
         else if (command == "restart")
             Press(GameEngine.EndGamePanel.activeSelf, "the end panel is not shown", Restart);
-        else if (command == "wait" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
-            Wait(seconds);
         else
             Console.WriteLine("commands: screen menu|game|settings, pause, mute, farmer, warrior, restart, wait SECONDS");
+        // The screen shows a press once the engine has run its next frame.
+        Frame();
     }
 
     public string Show()

@@ -70,12 +70,12 @@ public class GameTests
     [Fact]
     public void HiringAFarmerSpendsGrainAtTheClickAndTheFarmerArrivesAfterThreeSeconds()
     {
-        Run("pause", "wait 10.5", "farmer", "wait 0.1");
+        Run("pause", "wait 10.5", "farmer");
         Assert.Equal("4/50", Engine.WithCountText.text);
         Assert.False(Engine.FarmerButton.interactable);
         Run("wait 10");
         Assert.True(Engine.FarmerButton.interactable);
-        Run("farmer", "wait 0.1");
+        Run("farmer");
         Assert.Equal("3/50", Engine.WithCountText.text);
         Assert.False(Engine.FarmerButton.interactable);
         Run("wait 2.8");
@@ -90,7 +90,7 @@ public class GameTests
     {
         Run("pause", "wait 30.5");
         Assert.True(Engine.WarriorButton.interactable);
-        Run("warrior", "wait 0.1");
+        Run("warrior");
         Assert.Equal("2/50", Engine.WithCountText.text);
         Assert.Equal("1", Engine.FarmersCountText.text);
         Assert.False(Engine.WarriorButton.interactable);
@@ -152,7 +152,7 @@ public class GameTests
     public void RestartBeginsWithOneFarmerAndRunsTheGame()
     {
         Lose();
-        Run("restart", "wait 0.1");
+        Run("restart");
         Assert.Equal("1", Engine.FarmersCountText.text);
         Assert.Equal("0/50", Engine.WithCountText.text);
         Assert.Equal("0", Engine.WarriorsCountText.text);
