@@ -82,25 +82,33 @@ public class Scene
         string command = words.Length > 0 ? words[0] : "";
         string argument = words.Length > 1 ? words[1] : "";
         GameObject screen = Screens.FirstOrDefault(s => s.name.ToLower() == argument);
-        if (command == "wait" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        switch (command)
         {
-            Wait(seconds);
-            return;
+            case "wait" when float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                Wait(seconds);
+                return;
+            case "screen" when screen != null:
+                StateMachine.ChangeState(screen);
+                break;
+            case "pause":
+                PauseController.PausedGame();
+                break;
+            case "mute":
+                MuteButton.ChangeState();
+                break;
+            case "farmer":
+                Press(GameEngine.FarmerButton.interactable, "the farmer button is disabled", GameEngine.FarmerRecruitClick);
+                break;
+            case "warrior":
+                Press(GameEngine.WarriorButton.interactable, "the warrior button is disabled", GameEngine.WarriorRecruitClick);
+                break;
+            case "restart":
+                Press(GameEngine.EndGamePanel.activeSelf, "the end panel is not shown", Restart);
+                break;
+            default:
+                Console.WriteLine("commands: screen menu|game|settings, pause, mute, farmer, warrior, restart, wait SECONDS");
+                break;
         }
-        if (command == "screen" && screen != null)
-            StateMachine.ChangeState(screen);
-        else if (command == "pause")
-            PauseController.PausedGame();
-        else if (command == "mute")
-            MuteButton.ChangeState();
-        else if (command == "farmer")
-            Press(GameEngine.FarmerButton.interactable, "the farmer button is disabled", GameEngine.FarmerRecruitClick);
-        else if (command == "warrior")
-            Press(GameEngine.WarriorButton.interactable, "the warrior button is disabled", GameEngine.WarriorRecruitClick);
-        else if (command == "restart")
-            Press(GameEngine.EndGamePanel.activeSelf, "the end panel is not shown", Restart);
-        else
-            Console.WriteLine("commands: screen menu|game|settings, pause, mute, farmer, warrior, restart, wait SECONDS");
         // The screen shows a press once the engine has run its next frame.
         Frame();
     }
@@ -128,9 +136,13 @@ public class Scene
     private static void Press(bool interactable, string disabled, Action click)
     {
         if (interactable)
+        {
             click();
+        }
         else
+        {
             Console.WriteLine(disabled);
+        }
     }
 
     private void Restart()
@@ -173,7 +185,9 @@ public class Scene
         foreach (FieldInfo field in typeof(GameEngine).GetFields())
         {
             if (field.GetValue(GameEngine) == null)
+            {
                 field.SetValue(GameEngine, typeof(Scene).GetMethod("Create").MakeGenericMethod(field.FieldType).Invoke(null, new object[] { field.Name }));
+            }
         }
         SetField(GameEngine, "_farmersCount", 2);
         SetField(GameEngine, "_pricePerFarmer", 5);
