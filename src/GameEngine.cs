@@ -288,7 +288,12 @@ public class GameEngine : MonoBehaviour
     //Проверка условий на выиграш или проигрыш
     private void CheckResultGame()
     {
-        // Loss is checked first, so a frame meeting both conditions counts as a loss.
+        // An ended game is not checked again, e.g. by a battle in the frame of a winning harvest.
+        if (EndGamePanel.activeSelf)
+        {
+            return;
+        }
+        // Loss is checked first, so a check meeting both conditions counts as a loss.
         if (_warriorsCount < 0)
         {
             Debug.Log("Проигрыш");

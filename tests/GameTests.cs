@@ -141,6 +141,21 @@ public class GameTests
     }
 
     [Fact]
+    public void AWinningHarvestAndABattleInOneFrameEndTheGameOnce()
+    {
+        Scene scene = new Scene();
+        scene.HarvestTimer.MaxTimeRound = 60f;
+        scene.GameEngine.SkipCycle = 1;
+        scene.GameEngine.VictoryCondition = 4f;
+        scene.Start();
+        scene.Command("pause");
+        scene.Command("wait 70");
+        Assert.Equal("1", scene.GameEngine.CurrentWave.text);
+        Assert.Equal("ВЫ ВЫИГРАЛИ!", scene.GameEngine.ResultTextGame.text);
+        Assert.Equal(0f, Time.timeScale);
+    }
+
+    [Fact]
     public void WarriorsBelowZeroAfterABattleLose()
     {
         Lose();
