@@ -7,23 +7,23 @@ public class StateMachine : MonoBehaviour
     [SerializeField]
     private GameObject secondScreen;
 
-    private GameObject currnetScreen;
+    private GameObject currentScreen;
 
 
     void Start()
     {
         // Only the first screen is activated; other screens keep their scene state until switched.
         firstScreen.SetActive(true);
-        currnetScreen = firstScreen;
+        currentScreen = firstScreen;
     }
     public void ChangeState(GameObject state)
     {
         // Does nothing before Start has run, since no screen is current yet.
-        if (currnetScreen != null)
+        if (currentScreen != null)
         {
-            currnetScreen.SetActive(false);
+            currentScreen.SetActive(false);
             state.SetActive(true);
-            currnetScreen = state;
+            currentScreen = state;
         }
     }
 
