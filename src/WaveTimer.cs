@@ -14,14 +14,14 @@ public class WaveTimer : MonoBehaviour
     private float _maxTime;
 
     private Image _img;
-    private float _tempTime;
+    private float _intervalTime;
     public bool Tick;
 
     void Start()
     {
         _img = GetComponent<Image>();
         // First interval is the inspector value, 60 s by default; later ones come from the range.
-        _tempTime = _currentTime;
+        _intervalTime = _currentTime;
     }
 
 
@@ -33,17 +33,17 @@ public class WaveTimer : MonoBehaviour
         {
             Tick = true;
             // Float Random.Range here includes both ends, e.g. 20 to 40 s.
-            _tempTime = Random.Range(_minTime, _maxTime);
-            _currentTime = _tempTime;
+            _intervalTime = Random.Range(_minTime, _maxTime);
+            _currentTime = _intervalTime;
         }
         // Fill is the share of the current interval left, e.g. 10 of 40 s gives 0.25.
-        _img.fillAmount = _currentTime / _tempTime;
+        _img.fillAmount = _currentTime / _intervalTime;
     }
 
     public void TimerReset()
     {
         // Keeps the remaining time and rescales the fill so it now reads full from here.
-        _tempTime = _currentTime;
+        _intervalTime = _currentTime;
     }
 
 }
